@@ -41,11 +41,32 @@ namespace LEDLib
 
         public void Dispose()
         {            
-            Finalize();
-            // Cleanup has already run, so the finalizer is suppressed to keep it from running
-            // again.
+            // _DLedEvents has no events, so nothing is ever advised and there is nothing to clean
+            // up; only finalization is suppressed.
             GC.SuppressFinalize(this);
         }
+    }
+
+    [ComImport()]
+    [Guid("2B0E7CB2-5603-4396-AA03-8E16CB51CDE0")]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface _DLedEvents
+    {
+    }
+
+    [ComEventInterface(typeof(_DLedEvents), typeof(_DLedEvents_EventProvider))]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    [ComVisible(false)]
+    public interface _DLedEvents_Event
+    {
+    }
+
+    [ComImport()]
+    [Guid("ABE22B50-14CA-4E4C-9C13-69AD06ED9569")]
+    [CoClass(typeof(LedClass))]
+    public interface Led : _DLed, _DLedEvents_Event
+    {
     }
 
 
@@ -55,6 +76,10 @@ namespace LEDLib
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _DLed
     {
+        [DispId(1)]
+        int ActiveColor { get; set; }
+        [DispId(2)]
+        int BackgroundColor { get; set; }
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(3)]
         void SetActive(bool bState);
@@ -76,6 +101,22 @@ namespace LEDLib
         /// <summary>
         /// These DispIds must stay equal to the ones on _DLed for the same methods.
         /// </summary>
+        [DispId(1)]
+        public virtual extern int ActiveColor
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            set;
+        }
+        [DispId(2)]
+        public virtual extern int BackgroundColor
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            set;
+        }
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(3)]
         public virtual extern void SetActive(bool bState);

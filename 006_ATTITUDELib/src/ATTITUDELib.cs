@@ -106,6 +106,12 @@ namespace ATTITUDELib
             }
         }
  
+        event _DAttitudeEvents_RightButtonDownEventHandler _DAttitudeEvents_Event.RightButtonDown
+        {
+            add { add_RightButtonDown(value); }
+            remove { remove_RightButtonDown(value); }
+        }
+ 
         public _DAttitudeEvents_EventProvider(object objectInterface)
         {
             m_ConnectionPointContainer = (global::System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)objectInterface;
@@ -127,6 +133,47 @@ namespace ATTITUDELib
     [global::System.Runtime.InteropServices.TypeLibType((short)38)]
     public class AttitudeClass : _DAttitude, Attitude, _DAttitudeEvents_Event
     {
+        [global::System.Runtime.InteropServices.DispId(1)]
+        public virtual extern double Heading
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            set;
+        }
+        [global::System.Runtime.InteropServices.DispId(2)]
+        public virtual extern bool AutoScale
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            set;
+        }
+        [global::System.Runtime.InteropServices.DispId(3)]
+        public virtual extern int SnailTrail
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            set;
+        }
+        [global::System.Runtime.InteropServices.DispId(4)]
+        public virtual extern bool BowUp
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            set;
+        }
+        [global::System.Runtime.InteropServices.DispId(5)]
+        public virtual extern bool NumericDirections
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            set;
+        }
+        public virtual extern event _DAttitudeEvents_RightButtonDownEventHandler RightButtonDown;
         /// <summary>
         /// Calls go to the COM object by DispId, which must match the one declared on _DAttitude.
         /// </summary>
@@ -147,6 +194,16 @@ namespace ATTITUDELib
     [global::System.Runtime.InteropServices.TypeLibType((short)4112)]
     public interface _DAttitude
     {
+        [global::System.Runtime.InteropServices.DispId(1)]
+        double Heading { get; set; }
+        [global::System.Runtime.InteropServices.DispId(2)]
+        bool AutoScale { get; set; }
+        [global::System.Runtime.InteropServices.DispId(3)]
+        int SnailTrail { get; set; }
+        [global::System.Runtime.InteropServices.DispId(4)]
+        bool BowUp { get; set; }
+        [global::System.Runtime.InteropServices.DispId(5)]
+        bool NumericDirections { get; set; }
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [global::System.Runtime.InteropServices.DispId(6)]
         void Reset();
@@ -171,4 +228,19 @@ namespace ATTITUDELib
  
     [global::System.Runtime.InteropServices.ComVisible(false)]
     public delegate void _DAttitudeEvents_RightButtonDownEventHandler(int nX, int nY);
+ 
+    [global::System.Runtime.InteropServices.ComEventInterface(typeof(_DAttitudeEvents), typeof(_DAttitudeEvents_EventProvider))]
+    [global::System.Runtime.InteropServices.TypeLibType((short)16)]
+    [global::System.Runtime.InteropServices.ComVisible(false)]
+    public interface _DAttitudeEvents_Event
+    {
+        event _DAttitudeEvents_RightButtonDownEventHandler RightButtonDown;
+    }
+ 
+    [global::System.Runtime.InteropServices.ComImport]
+    [global::System.Runtime.InteropServices.Guid("E3CAF3D9-86B7-4DBE-A01F-B36E24C92B0E")]
+    [global::System.Runtime.InteropServices.CoClass(typeof(AttitudeClass))]
+    public interface Attitude : _DAttitude, _DAttitudeEvents_Event
+    {
+    }
 }

@@ -44,9 +44,12 @@ namespace ATTITUDED3DLib
 				(IConnectionPointContainer) container;
 		}
 
+		/// <summary>
+		/// _DAttitudeD3DEvents has no events, so nothing is ever advised; only finalization is
+		/// suppressed.
+		/// </summary>
 		public void Dispose()
 		{
-			this.Finalize();
 			GC.SuppressFinalize(this);
 		}
 
@@ -65,6 +68,22 @@ namespace ATTITUDED3DLib
 		"6036A7AC-C549-4E7C-8BBF-38FB68426D0F")]
 	public class AttitudeD3DClass : _DAttitudeD3D, AttitudeD3D,
 		_DAttitudeD3DEvents_Event {
+		[DispId(1)]
+		public virtual extern double HeadingOffset
+		{
+			[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+			set;
+		}
+		[DispId(2)]
+		public virtual extern int ModelType
+		{
+			[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+			set;
+		}
 		/// <summary>
 		/// DispIds 3 and 4 must match the control's own dispatch IDs, because IDispatch routes
 		/// calls by number, not by name.
@@ -85,6 +104,10 @@ namespace ATTITUDED3DLib
 		ComImport]
 	public interface _DAttitudeD3D
 	{
+		[DispId(1)]
+		double HeadingOffset { get; set; }
+		[DispId(2)]
+		int ModelType { get; set; }
 		/// <summary>
 		/// These must stay in step with the same members on AttitudeD3DClass.
 		/// </summary>
@@ -94,6 +117,28 @@ namespace ATTITUDED3DLib
 		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
 		[DispId(4)]
 		void UpdateQuaternion(double dQw, double dQx, double dQy, double dQz);
+	}
+
+	[Guid("132BAF13-5018-4BB3-9C6F-8FD761E2FB4F"),
+		TypeLibType(TypeLibTypeFlags.FHidden),
+		InterfaceType(ComInterfaceType.InterfaceIsIDispatch),
+		ComImport]
+	public interface _DAttitudeD3DEvents
+	{
+	}
+
+	[ComEventInterface(typeof(_DAttitudeD3DEvents), typeof(_DAttitudeD3DEvents_EventProvider)),
+		TypeLibType(TypeLibTypeFlags.FHidden),
+		ComVisible(false)]
+	public interface _DAttitudeD3DEvents_Event
+	{
+	}
+
+	[Guid("874391FA-B556-4496-8C67-7313647C6F0D"),
+		CoClass(typeof(AttitudeD3DClass)),
+		ComImport]
+	public interface AttitudeD3D : _DAttitudeD3D, _DAttitudeD3DEvents_Event
+	{
 	}
 
 }
