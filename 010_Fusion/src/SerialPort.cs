@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Threading;
 using Fusion.Utilities;
 
 namespace Fusion
@@ -9,16 +10,120 @@ namespace Fusion
 	{
 		public static string NOT_SET = "Not Set";
 
-		private unsafe CRXData* m_pRXData;
-		private unsafe CTXData* m_pTXData;
+		private Thread m_pRXData;
+		private Thread m_pTXData;
 		private string m_sPortName;
-		private unsafe CSerial* m_pSerialPort;
-		private unsafe ThreadSafeCharQueue* m_pRXQueue;
+		private System.IO.Ports.SerialPort m_pSerialPort;
+		private ThreadSafeQueue<DataBuffer> m_pRXQueue;
 		private ArrayList m_QueueArray;
 		private ThreadSafeQueue<DataBuffer> m_TXQueue;
+		private volatile bool m_bRun;
+
+		public SerialPort()
+		{
+			m_sPortName = NOT_SET;
+			m_TXQueue = new ThreadSafeQueue<DataBuffer>();
+		}
 
 		private void Some()
 		{
+		}
+
+		public static string[] GetAvailablePorts()
+		{
+			return System.IO.Ports.SerialPort.GetPortNames();
+		}
+
+		/// <summary>
+		/// Opens the port with 8 data bits, one stop bit and no parity. A port that cannot be
+		/// opened throws before any thread is started.
+		/// </summary>
+		public bool Open(string sPort, ThreadSafeQueue<DataBuffer> RXQueue)
+		{
+			System.IO.Ports.SerialPort Port = new System.IO.Ports.SerialPort(sPort, 9600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One);
+			Port.ReadTimeout = 100;
+			Port.Open();
+
+			m_pSerialPort = Port;
+			m_sPortName = sPort;
+			m_pRXQueue = RXQueue;
+			m_bRun = true;
+			m_pRXData = new Thread(new ThreadStart(this.RXData));
+			m_pRXData.IsBackground = true;
+			m_pRXData.Start();
+			m_pTXData = new Thread(new ThreadStart(this.TXData));
+			m_pTXData.IsBackground = true;
+			m_pTXData.Start();
+			return true;
+		}
+
+		public void SetBaudRate(int nBaudRate)
+		{
+			if (m_pSerialPort != null)
+			{
+				m_pSerialPort.BaudRate = nBaudRate;
+			}
+		}
+
+		public void Close()
+		{
+			if (m_pSerialPort != null)
+			{
+				m_bRun = false;
+				m_TXQueue.AbortGet();
+				m_pRXData.Join();
+				m_pTXData.Join();
+				m_pSerialPort.Close();
+				m_pSerialPort = null;
+			}
+		}
+
+		// Mono's SerialPort raises no DataReceived, so this thread reads; a read that times out
+		// only lets it check m_bRun.
+		private void RXData()
+		{
+			byte[] Buffer = new byte[4096];
+
+			try
+			{
+				while (m_bRun)
+				{
+					try
+					{
+						int nRead = m_pSerialPort.Read(Buffer, 0, Buffer.Length);
+						byte[] Data = new byte[nRead];
+						Array.Copy(Buffer, Data, nRead);
+						m_pRXQueue.Put(new DataBuffer(Data, nRead, DateTime.Now.TimeOfDay.TotalSeconds, 0.0, 0));
+					}
+					catch (TimeoutException)
+					{
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				System.Diagnostics.Debug.WriteLine(e.ToString());
+			}
+		}
+
+		private void TXData()
+		{
+			try
+			{
+				while (m_bRun)
+				{
+					DataBuffer TXData = m_TXQueue.Get();
+					// Close wakes this Get with an abort, which returns null.
+					if (TXData != null && m_bRun)
+					{
+						m_pSerialPort.Write(TXData.GetData(), 0, TXData.GetSize());
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				System.Diagnostics.Debug.WriteLine(e.ToString());
+			}
 		}
 
 		/*
@@ -43,7 +148,7 @@ namespace Fusion
 			// With no native port, -1 is returned cast to EBaudRate.
 			if (m_pSerialPort != null)
 			{
-				nResult = m_pSerialPort->GetBaudRate();
+				nResult = m_pSerialPort.BaudRate;
 			}
 			return (EBaudRate)nResult;
 		}
@@ -54,7 +159,7 @@ namespace Fusion
 			int nResult = (int)EDataBits.DATABITS8;
 			if (m_pSerialPort != null)
 			{
-				nResult = m_pSerialPort->GetDataBits();
+				nResult = m_pSerialPort.DataBits;
 			}
 			return (EDataBits)nResult;
 		}
@@ -64,7 +169,8 @@ namespace Fusion
 			int nResult = (int)EStopBits.STOPBITS1;
 			if (m_pSerialPort != null)
 			{
-				nResult = m_pSerialPort->GetStopBits();
+				// System.IO.Ports counts One as 1, Two as 2 and OnePointFive as 3.
+				nResult = new int[] { 0, 0, 2, 1 }[(int)m_pSerialPort.StopBits];
 			}
 			return (EStopBits)nResult;
 		}
@@ -74,7 +180,7 @@ namespace Fusion
 			int nResult = (int)EParity.PARITYNONE;
 			if (m_pSerialPort != null)
 			{
-				nResult = m_pSerialPort->GetParity();
+				nResult = (int)m_pSerialPort.Parity;
 			}
 			return (EParity)nResult;
 		}
@@ -84,8 +190,10 @@ namespace Fusion
 			// Does nothing when no native port is attached.
 			if (m_pSerialPort != null)
 			{
-				// A negative count wraps in the cast, so -1 becomes 4294967295 milliseconds.
-				m_pSerialPort->SendBreak((uint)nMilliseconds);
+				// -1 holds the break for good, as Thread.Sleep waits forever on it.
+				m_pSerialPort.BreakState = true;
+				Thread.Sleep(nMilliseconds);
+				m_pSerialPort.BreakState = false;
 			}
 			return;
 		}

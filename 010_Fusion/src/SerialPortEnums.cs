@@ -14,6 +14,18 @@ namespace Fusion
 		DATABITS5 = 5,		// 5 data bits
 	}
 
+	/// <summary>
+	/// Each value equals its rate in bit/s.
+	/// </summary>
+	public enum EBaudRate : int
+	{
+		BAUDRATE9600 = 9600,
+		BAUDRATE19200 = 19200,
+		BAUDRATE38400 = 38400,
+		BAUDRATE57600 = 57600,
+		BAUDRATE115200 = 115200,
+	}
+
 	public enum EStopBits : int
 	{
 		/// <summary>
@@ -24,7 +36,7 @@ namespace Fusion
 		STOPBITS1_5 = 1,	// 1.5 stop bits
 	}
 
-	public enum ParityBits : int
+	public enum EParity : int
 	{
 		PARITYNONE = 0,		// No parity
 		PARITYODD = 1,		// Odd parity
