@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
-using Utilities;
+using Fusion.Utilities;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using NorreTra;
