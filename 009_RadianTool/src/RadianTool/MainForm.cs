@@ -21,10 +21,11 @@ namespace RadianTool
 			// This call is required by the Windows.Forms Designer.
 			InitializeComponent();
 
-			comboBoxTrackerPort.Items.AddRange(Comms.GetAvailablePorts());
+			string[] Ports = Comms.GetAvailablePorts();
+			comboBoxTrackerPort.Items.AddRange(Ports);
 			comboBoxTrackerBaud.Items.AddRange(Comms.BAUDRATES);
 			comboBoxTrackerBaud.SelectedItem = Comms.DEFAULT_BAUDRATE.ToString();
-			comboBoxOutputPort.Items.AddRange(Comms.GetAvailablePorts());
+			comboBoxOutputPort.Items.AddRange(Ports);
 			comboBoxOutputBaud.Items.AddRange(Comms.BAUDRATES);
 			comboBoxOutputBaud.SelectedItem = Comms.DEFAULT_BAUDRATE.ToString();
 
