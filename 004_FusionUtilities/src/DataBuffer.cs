@@ -29,6 +29,7 @@ namespace Fusion.Utilities
 
             m_dTimestamp = dTimeStamp;
             m_dCharTime = dCharTime;
+            m_nRoutingUID = RoutingUID;
         }
 
         /// <summary>
@@ -41,6 +42,7 @@ namespace Fusion.Utilities
 
            m_dTimestamp = dTimeStamp;
            m_dCharTime = dCharTime;
+           m_nRoutingUID = RoutingUID;
         }
 
         /// <summary>
@@ -55,6 +57,7 @@ namespace Fusion.Utilities
 
            m_dTimestamp = dTimeStamp;
            m_dCharTime = dCharTime;
+           m_nRoutingUID = RoutingUID;
         }
 
         private void ReleaseData()

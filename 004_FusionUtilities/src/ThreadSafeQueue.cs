@@ -57,7 +57,8 @@ namespace Fusion.Utilities
 
         public void RemoveAll()
         {
-            m_Queue.Clear();
+            lock (this)
+                m_Queue.Clear();
         }
 
         public int GetSize()
@@ -123,40 +124,49 @@ namespace Fusion.Utilities
         {
             bool b_OK = true;
 
-            // wait till the queue is not full
-            if ((m_nQueueSize > 0) && (m_Queue.Count == m_nQueueSize))
-                m_NotFullEvent.WaitOne();
-
             // lock the critical section
             Monitor.Enter(this);
 
-            // The count is taken before enqueueing, so not-empty is signalled only on the
-            // empty-to-non-empty change.
-            int nCount = m_Queue.Count;
-
-            // b_OK is true, so this tests for a pending abort, which consumes this call's object.
-            if (m_bAbortPut == b_OK)
+            // wait till the queue is not full, testing again under the lock after each wake-up
+            while ((m_nQueueSize > 0) && (m_Queue.Count >= m_nQueueSize) && !m_bAbortPut)
             {
-                m_NotFullEvent.Reset();
-                m_bAbortPut = false;
+                Monitor.Exit(this);
+                m_NotFullEvent.WaitOne();
+                Monitor.Enter(this);
             }
-            else
+
+            try
             {
-                // reset the notfull event, so that no other call to put will be
-                // released until this call returns
-                if (m_nQueueSize > 0)
+                // The count is taken before enqueueing, so not-empty is signalled only on the
+                // empty-to-non-empty change.
+                int nCount = m_Queue.Count;
+
+                // b_OK is true, so this tests for a pending abort, which consumes this call's object.
+                if (m_bAbortPut == b_OK)
+                {
                     m_NotFullEvent.Reset();
+                    m_bAbortPut = false;
+                }
+                else
+                {
+                    // reset the notfull event, so that no other call to put will be
+                    // released until this call returns
+                    if (m_nQueueSize > 0)
+                        m_NotFullEvent.Reset();
 
-                // add the object to the queue
-                m_Queue.Enqueue(Object);
+                    // add the object to the queue
+                    m_Queue.Enqueue(Object);
 
-                // set the notempty event if the queue was empty
-                if (nCount == 0)
-                    m_NotEmptyEvent.Set();
+                    // set the notempty event if the queue was empty
+                    if (nCount == 0)
+                        m_NotEmptyEvent.Set();
+                }
             }
-
-            // unlock the critical section, let others in
-            Monitor.Exit(this);
+            finally
+            {
+                // unlock the critical section, let others in
+                Monitor.Exit(this);
+            }
         }
 
         /// <summary>
@@ -182,19 +192,30 @@ namespace Fusion.Utilities
             // lock the critical section
             Monitor.Enter(this);
 
-            // reset if this call has emptied the queue
-            if (m_Queue.Count != 0)
-                m_NotEmptyEvent.Reset();
+            try
+            {
+                // reset; it is set again below while items remain
+                if (m_Queue.Count != 0)
+                    m_NotEmptyEvent.Reset();
 
-            // the queue is not empty, get the object off the queue and return it.
-            Data = (T)m_Queue.Dequeue();
+                // After an abort wake-up, or when another Get took the item first, the queue may
+                // be empty, and default(T) is returned.
+                if (m_Queue.Count > 0)
+                    Data = (T)m_Queue.Dequeue();
 
-            // alert the put thread if the queue was full
-            if (m_nQueueSize > 0)
-                m_NotFullEvent.Set();
+                // Put signals only an empty queue, so wake the next waiting Get while items remain
+                if (m_Queue.Count != 0)
+                    m_NotEmptyEvent.Set();
 
-            // unlock the critical section
-            Monitor.Exit(this);
+                // alert the put thread if the queue was full
+                if (m_nQueueSize > 0)
+                    m_NotFullEvent.Set();
+            }
+            finally
+            {
+                // unlock the critical section
+                Monitor.Exit(this);
+            }
 
             return Data;
         }
@@ -208,23 +229,32 @@ namespace Fusion.Utilities
             // lock the critical section
             Monitor.Enter(this);
 
-            // reset if this call has emptied the queue
-            if (m_Queue.Count != 0)
-                m_NotEmptyEvent.Reset();
-
             // After an abort wake-up the queue may be empty, and default(T) is returned.
             T Data = default(T);
 
-            if (m_Queue.Count > 0)
-            // the queue is not empty, get the object off the queue and return it.
-                    Data = (T)m_Queue.Dequeue();
+            try
+            {
+                // reset; it is set again below while items remain
+                if (m_Queue.Count != 0)
+                    m_NotEmptyEvent.Reset();
 
-            // alert the put thread if the queue was full
-            if (m_nQueueSize > 0)
-                m_NotFullEvent.Set();
+                if (m_Queue.Count > 0)
+                // the queue is not empty, get the object off the queue and return it.
+                        Data = (T)m_Queue.Dequeue();
 
-            // unlock the critical section
-            Monitor.Exit(this);
+                // Put signals only an empty queue, so wake the next waiting Get while items remain
+                if (m_Queue.Count != 0)
+                    m_NotEmptyEvent.Set();
+
+                // alert the put thread if the queue was full
+                if (m_nQueueSize > 0)
+                    m_NotFullEvent.Set();
+            }
+            finally
+            {
+                // unlock the critical section
+                Monitor.Exit(this);
+            }
 
             return Data;
         }
@@ -246,6 +276,11 @@ namespace Fusion.Utilities
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool Disposing)
         {
+            if (Disposing)
+            {
+                m_NotEmptyEvent.Close();
+                m_NotFullEvent.Close();
+            }
         }
 
         public void Dispose()

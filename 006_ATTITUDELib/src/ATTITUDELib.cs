@@ -118,10 +118,21 @@ namespace ATTITUDELib
         }
  
         /// <summary>
-        /// Only suppresses finalization; sinks that are still advised stay connected.
+        /// Unadvises the sinks that are still advised and releases the connection point.
         /// </summary>
         public void Dispose()
         {
+            lock (this)
+            {
+                if (m_ConnectionPoint != null)
+                {
+                    foreach (_DAttitudeEvents_SinkHelper _DAttitudeEvents_SinkHelper in m_aEventSinkHelpers)
+                        m_ConnectionPoint.Unadvise(_DAttitudeEvents_SinkHelper.m_dwCookie);
+                    global::System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
             global::System.GC.SuppressFinalize(this);
         }
     }

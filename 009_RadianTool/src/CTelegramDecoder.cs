@@ -168,7 +168,7 @@ internal class CTelegramDecoder : IDisposable
 				m_fMagDeviation     = (float)System.Convert.ToDecimal(MagDeviationValueGrp.Captures[0].ToString(), CultureInfo.InvariantCulture);
 
 				MagDeviationSignGrp  = m.Groups[3];
-				if (MagDeviationSignGrp.Captures.Count > 0 && string.Compare(MagDeviationSignGrp.Captures[0].ToString(),"W") != 0)
+				if (MagDeviationSignGrp.Captures.Count > 0 && string.Compare(MagDeviationSignGrp.Captures[0].ToString(),"W") == 0)
 					m_fMagDeviation = (float)(m_fMagDeviation*-1.0);
 			}
 			MagVariationValueGrp = m.Groups[4];
@@ -177,7 +177,7 @@ internal class CTelegramDecoder : IDisposable
 				m_fMagVariation     = (float)System.Convert.ToDecimal(MagVariationValueGrp.Captures[0].ToString(), CultureInfo.InvariantCulture);
 
 				MagVariationSignGrp  = m.Groups[5];
-				if (MagVariationSignGrp.Captures.Count > 0 && string.Compare(MagVariationSignGrp.Captures[0].ToString(),"W") != 0)
+				if (MagVariationSignGrp.Captures.Count > 0 && string.Compare(MagVariationSignGrp.Captures[0].ToString(),"W") == 0)
 					m_fMagVariation = (float)(m_fMagVariation*-1.0);
 			}
 		 }
