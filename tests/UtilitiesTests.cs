@@ -89,7 +89,7 @@ public class UtilitiesTests
     {
         ThreadSafeQueue<string> queue = new ThreadSafeQueue<string>(1);
         Thread first, second;
-        lock (queue)        // both Puts find the one slot free and then wait at the queue's lock
+        lock (queue)        // both Puts reach the queue's lock while its one slot is free
         {
             first = Start(() => queue.Put("a"));
             second = Start(() => queue.Put("b"));
