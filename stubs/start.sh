@@ -8,7 +8,7 @@ cd "$(dirname "$0")/.."
 dir=/tmp/radiantool
 mkdir -p "$dir"
 gcc -shared -fPIC -o stubs/modemlines.so stubs/modemlines.c -ldl
-dotnet build 009_RadianTool/RadianTool.csproj -nologo -v q
+dotnet build RadianTool/RadianTool.csproj -nologo -v q
 trap 'kill $(jobs -p) 2>/dev/null' EXIT
 socat pty,raw,echo=0,link="$dir/ttyMTi" pty,raw,echo=0,link="$dir/ttyMTi-device" &
 socat pty,raw,echo=0,link="$dir/ttyOUT" pty,raw,echo=0,link="$dir/ttyOUT-far" &
@@ -17,4 +17,4 @@ python3 stubs/tracker.py "$dir/ttyMTi-device" "${1:-stubs/samples.txt}" "${2:-63
 cat "$dir/ttyOUT-far" > "$dir/forwarded.txt" &
 echo "Tracker port: $dir/ttyMTi    Output port: $dir/ttyOUT"
 echo "Forwarded telegrams: $dir/forwarded.txt    Tracker stand-in log: $dir/tracker.log"
-LD_PRELOAD="$PWD/stubs/modemlines.so" mono 009_RadianTool/bin/Debug/net48/RadianTool.exe
+LD_PRELOAD="$PWD/stubs/modemlines.so" mono RadianTool/bin/Debug/net48/RadianTool.exe
