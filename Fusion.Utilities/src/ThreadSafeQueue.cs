@@ -122,8 +122,6 @@ namespace Fusion.Utilities
         /// </summary>
         public void Put(T Object)
         {
-            bool b_OK = true;
-
             // lock the critical section
             Monitor.Enter(this);
 
@@ -141,8 +139,8 @@ namespace Fusion.Utilities
                 // empty-to-non-empty change.
                 int nCount = m_Queue.Count;
 
-                // b_OK is true, so this tests for a pending abort, which consumes this call's object.
-                if (m_bAbortPut == b_OK)
+                // a pending abort consumes this call's object
+                if (m_bAbortPut)
                 {
                     m_NotFullEvent.Reset();
                     m_bAbortPut = false;

@@ -26,7 +26,6 @@ public class Comms : IDisposable {
         UnInitialise();
     }
     public void UnInitialise() {
-        Exception ex = null;
 	    try {
             ClosePort();
             m_bRun = false;
@@ -34,8 +33,7 @@ public class Comms : IDisposable {
             // if it has not reached that check.
             m_RXThread.Abort();
         } catch(Exception e) {
-            ex = e;
-            Debug.WriteLine(ex.ToString());
+            Debug.WriteLine(e.ToString());
         } finally {
         }
 	
@@ -44,23 +42,19 @@ public class Comms : IDisposable {
         return Fusion.SerialPort.GetAvailablePorts();
     }
     public void SetPCBaudRate(int iBaudRate) {
-        Exception ex = null;
 	    try {
             if(m_SerialPort != null) {
                 m_SerialPort.SetBaudRate(iBaudRate);
             }
         } catch(Exception e) {
-            ex = e;
-            Debug.WriteLine(ex.ToString());
+            Debug.WriteLine(e.ToString());
         } finally {
         }
 	
     }
     public bool OpenPort(string ComPort, int iBaudRate) {
         bool bResult = false;
-        Exception ex = null;
 
-        bResult = false;
         try {
             // Closing first leaves m_SerialPort null, so a new port is created on every call.
             ClosePort();
@@ -76,16 +70,13 @@ public class Comms : IDisposable {
                 m_SerialPort.SetBaudRate(iBaudRate);
             }
         } catch(Exception e) {
-            ex = e;
-            Debug.WriteLine(ex.ToString());
+            Debug.WriteLine(e.ToString());
         } finally {
         }
 
         return(bResult);
     }
     public void ClosePort() {
-        Exception ex = null;
-
         try {
             if(m_SerialPort != null) {
                 m_SerialPort.Close();
@@ -93,24 +84,21 @@ public class Comms : IDisposable {
                 m_SerialPort = null;
             }
         } catch(Exception e) {
-            ex = e;
-            Debug.WriteLine(ex.ToString());
+            Debug.WriteLine(e.ToString());
         } finally {
         }
     }
     public String Port {
         get {
             string sResult = null;
-            Exception ex = null;
 
-            sResult = string.Format(Fusion.SerialPort.NOT_SET);
+            sResult = Fusion.SerialPort.NOT_SET;
             try {
                 if(m_SerialPort != null) {
                     sResult = m_SerialPort.GetPortName();
                 }
             } catch(Exception e) {
-                ex = e;
-                Debug.WriteLine(ex.ToString());
+                Debug.WriteLine(e.ToString());
             } finally {
             }
 
@@ -121,7 +109,6 @@ public class Comms : IDisposable {
     public int Baudrate {
         get {
             int iBaudRate = 0;
-            Exception ex = null;
 
             // Reports 9600 when no port is open or the read fails.
             iBaudRate = 9600;
@@ -130,8 +117,7 @@ public class Comms : IDisposable {
                     iBaudRate = (int) m_SerialPort.GetBaudRate();
                 }
             } catch(Exception e) {
-                ex = e;
-                Debug.WriteLine(ex.ToString());
+                Debug.WriteLine(e.ToString());
             } finally {
             }
             return(iBaudRate);
@@ -140,7 +126,6 @@ public class Comms : IDisposable {
     public void SendCommand(string sCommand) {
         int ii;
         Byte[] rgTXData = null;
-        Exception ex = null;
         Fusion.Utilities.DataBuffer dbTX = null;
 
         try {
@@ -154,13 +139,11 @@ public class Comms : IDisposable {
 
             if (m_TXQueue != null) m_TXQueue.Put(dbTX);
         } catch (Exception e) {
-            ex = e;
-            Debug.WriteLine(ex.ToString());
+            Debug.WriteLine(e.ToString());
         } finally {
         }
     }
     public void SendCommand(Byte[] sCommand) {
-        Exception ex = null;
         Fusion.Utilities.DataBuffer dbTex = null;
 
         try {
@@ -168,8 +151,7 @@ public class Comms : IDisposable {
             dbTex = new Fusion.Utilities.DataBuffer(sCommand, sCommand.Length, 0.0, 0.0, 0);
             if (m_TXQueue != null) m_TXQueue.Put(dbTex);
         } catch (Exception e) {
-            ex = e;
-            Debug.WriteLine(ex.ToString());
+            Debug.WriteLine(e.ToString());
         } finally {
         }
     }
@@ -180,7 +162,6 @@ public class Comms : IDisposable {
     public virtual void ProcessIncomingData(ref Fusion.Utilities.DataBuffer data) {
     }
     private void RXData() {
-        Exception ex = null;
         Fusion.Utilities.DataBuffer rxData = null;
 
         try {
@@ -194,8 +175,7 @@ public class Comms : IDisposable {
                 }
             }
         } catch (Exception e) {
-            ex = e;
-            Debug.WriteLine(ex.ToString());
+            Debug.WriteLine(e.ToString());
         } finally {
         }
     }

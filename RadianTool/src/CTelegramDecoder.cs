@@ -97,7 +97,6 @@ internal class CTelegramDecoder : IDisposable
      Regex r = null;
 	 Match m = null;
 	 Group Heading = null;
-	 Exception exc = null;
 
       // Handler exceptions are also caught here, because the event is raised inside the try. A
       // failing subscriber is only written to debug output.
@@ -123,8 +122,7 @@ internal class CTelegramDecoder : IDisposable
       }
       catch (Exception x)
       {
-	    exc = x;
-        System.Diagnostics.Debug.WriteLine(exc.ToString());
+        System.Diagnostics.Debug.WriteLine(x.ToString());
       }
 
     }
@@ -144,7 +142,6 @@ internal class CTelegramDecoder : IDisposable
 	 Group MagDeviationSignGrp = null;
 	 Group MagVariationValueGrp = null;
 	 Group MagVariationSignGrp = null;
-	 Exception exc = null;
 
       try
       {
@@ -185,8 +182,7 @@ internal class CTelegramDecoder : IDisposable
       }
       catch (Exception x)
       {
-	    exc = x;
-        System.Diagnostics.Debug.WriteLine(exc.ToString());
+        System.Diagnostics.Debug.WriteLine(x.ToString());
       }
 
     }
@@ -207,7 +203,6 @@ internal class CTelegramDecoder : IDisposable
       Group PitchGrp    = null;
       Group RollGrp     = null;
       Group HeaveGrp    = null;
-      Exception exc = null;
 
       try
       {
@@ -242,8 +237,7 @@ internal class CTelegramDecoder : IDisposable
       }
       catch (Exception x)
       {
-        exc = x;
-        System.Diagnostics.Debug.WriteLine(exc.ToString());
+        System.Diagnostics.Debug.WriteLine(x.ToString());
       }
 
     }
@@ -259,7 +253,6 @@ internal class CTelegramDecoder : IDisposable
      string strRegex = null;
      Regex r = null;
 	 Match m = null;
-	 Exception exc = null;
      Group PitchGrp = null;
      Group RollGrp = null;
      Group PitchGrpSign = null;
@@ -304,8 +297,7 @@ internal class CTelegramDecoder : IDisposable
 	  }
       catch (Exception x)
       {
-	   exc = x;
-       System.Diagnostics.Debug.WriteLine(exc.ToString());
+       System.Diagnostics.Debug.WriteLine(x.ToString());
       }
     }
 
@@ -323,7 +315,6 @@ internal class CTelegramDecoder : IDisposable
 	 Group PitchGrp = null;
      Group RollGrp = null;
      Group HeadingGrp = null;
-	 Exception exc = null;
 
 	try{
 	    AsciiEncoding = Encoding.ASCII;
@@ -347,8 +338,7 @@ internal class CTelegramDecoder : IDisposable
 	   }
       catch (Exception x)
       {
-	   exc = x;
-       System.Diagnostics.Debug.WriteLine(exc.ToString());
+       System.Diagnostics.Debug.WriteLine(x.ToString());
       }
     }
 
@@ -359,7 +349,6 @@ internal class CTelegramDecoder : IDisposable
 private void DecodeTelegramEM1000(ref byte[] Msg)
 {
    float scale;
-   Exception exc = null;
 
    scale = (float)0.01;
 
@@ -377,8 +366,7 @@ private void DecodeTelegramEM1000(ref byte[] Msg)
    }
     catch (Exception x)
     {
-	 exc = x;
-     System.Diagnostics.Debug.WriteLine(exc.ToString());
+     System.Diagnostics.Debug.WriteLine(x.ToString());
     }
 
 }

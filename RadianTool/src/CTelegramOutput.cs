@@ -173,8 +173,6 @@ class CTelegramOutput:IDisposable
     /// <param name="Msg"></param>
     private void HandleMsgUpdate(ref byte[] Msg)
     {
-        Exception Exc = null;
-
         try
         {
             // m_Comms is null once Close has run. A message arriving after that is dropped.
@@ -185,8 +183,7 @@ class CTelegramOutput:IDisposable
         {
             // The exception is swallowed so a failed write never reaches the code raising the
             // event. It only shows up in debug output.
-            Exc = ex;
-            Debug.WriteLine(Exc.ToString());
+            Debug.WriteLine(ex.ToString());
         }
     }
     #endregion
