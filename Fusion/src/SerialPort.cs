@@ -25,10 +25,6 @@ namespace Fusion
 			m_TXQueue = new ThreadSafeQueue<DataBuffer>();
 		}
 
-		private void Some()
-		{
-		}
-
 		public static string[] GetAvailablePorts()
 		{
 			return System.IO.Ports.SerialPort.GetPortNames();

@@ -22,7 +22,7 @@ public class Comms : IDisposable {
         m_RXThread.Priority = ThreadPriority.Highest;
         m_RXThread.Start();
     }
-    private void ds() {
+    private void Cleanup() {
         UnInitialise();
     }
     public void UnInitialise() {
@@ -143,13 +143,13 @@ public class Comms : IDisposable {
         } finally {
         }
     }
-    public void SendCommand(Byte[] sCommand) {
-        Fusion.Utilities.DataBuffer dbTex = null;
+    public void SendCommand(Byte[] rgCommand) {
+        Fusion.Utilities.DataBuffer dbTX = null;
 
         try {
             // A null array throws here and is logged, so nothing is queued.
-            dbTex = new Fusion.Utilities.DataBuffer(sCommand, sCommand.Length, 0.0, 0.0, 0);
-            if (m_TXQueue != null) m_TXQueue.Put(dbTex);
+            dbTX = new Fusion.Utilities.DataBuffer(rgCommand, rgCommand.Length, 0.0, 0.0, 0);
+            if (m_TXQueue != null) m_TXQueue.Put(dbTX);
         } catch (Exception e) {
             Debug.WriteLine(e.ToString());
         } finally {
@@ -181,7 +181,7 @@ public class Comms : IDisposable {
     }
     protected virtual void Dispose(bool disposing) {
         if (disposing == true) {
-            this.ds();
+            this.Cleanup();
         }
     }
     public void Dispose() {

@@ -438,9 +438,9 @@ private ushort GetUShort(byte b1, byte b2)
 	#region Module destructor
 
 
-	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool e) {
+	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
 		// Only an explicit Dispose unsubscribes. Dispose(false) does nothing.
-		if (e) {
+		if (disposing) {
 			Cleanup();
 		}
 	}

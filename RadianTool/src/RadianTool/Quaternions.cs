@@ -26,9 +26,8 @@ namespace RadianTool
         {
             double[] rpy = null;
             rpy = new double[3];
-            double sinr, fabsr, fabsp;
-            double cosr, cosy, siny;
-            double[] dummy;
+            double sinp, fabsr, fabsp;
+            double sinr, cosy, siny;
 
             cosy = (double)q0 * (double)q0;
             siny = (double)q3 * (double)q3;
@@ -41,30 +40,29 @@ namespace RadianTool
             {
                 rpy[2] = rpy[2] + 360.0;
             }
-            cosr = 2.0 * ((double)q2 * (double)q3 + (double)q0 * (double)q1);
-            sinr = 2.0 * ((double)q1 * (double)q3 - (double)q0 * (double)q2);
-            fabsp = Math.Abs((float)sinr);
-            fabsr = Math.Abs((float)cosr);
+            sinr = 2.0 * ((double)q2 * (double)q3 + (double)q0 * (double)q1);
+            sinp = 2.0 * ((double)q1 * (double)q3 - (double)q0 * (double)q2);
+            fabsp = Math.Abs((float)sinp);
+            fabsr = Math.Abs((float)sinr);
             // Near ±1 the angle is set to ±90 degrees by sign, because Math.Asin returns NaN once
             // rounding pushes its input past 1. Roll is then 0. This check takes precedence over
             // the roll check.
             if (fabsp > 0.9999)
             {
                 rpy[0] = RadiansToDegrees(0.0);
-                rpy[1] = RadiansToDegrees(Math.PI / 2 * (sinr / fabsp));
+                rpy[1] = RadiansToDegrees(Math.PI / 2 * (sinp / fabsp));
             }
             else if (fabsr > 0.9999)
             {
-                rpy[0] = RadiansToDegrees(Math.PI / 2 * (cosr / fabsr));
+                rpy[0] = RadiansToDegrees(Math.PI / 2 * (sinr / fabsr));
                 rpy[1] = RadiansToDegrees(0.0);
             }
             else
             {
-                rpy[0] = RadiansToDegrees(Math.Asin(cosr));
-                rpy[1] = RadiansToDegrees(Math.Asin(sinr));
+                rpy[0] = RadiansToDegrees(Math.Asin(sinr));
+                rpy[1] = RadiansToDegrees(Math.Asin(sinp));
             }
-            dummy = rpy;
-            return dummy;
+            return rpy;
         }
 
         public static float[] QuaternionsToRotMatrix(float q0, float q1, float q2, float q3)

@@ -23,7 +23,7 @@ namespace RadianTool
 		{
 			get
 			{
-				// Bit layout: 1 HCHDM, 2 HCHDG, 4 TSS2, 8 PHTRO, 16 PHDID, 32 EM1000; bits 64 and
+				// Bit layout: 1 HCHDM, 2 HCHDG, 4 TSS2, 8 PHTRO, 16 PRDID, 32 EM1000; bits 64 and
 				// 128 are never set. Example: HCHDG and PHTRO ticked gives 2|8 = 10.
 				byte reports=0;
 				
@@ -31,7 +31,7 @@ namespace RadianTool
 				if(checkBoxHCHDG.Checked ==true)	reports|= 2;
                 if(checkBoxTSS2.Checked == true) reports |= 4;
 				if(checkBoxPHTRO.Checked ==true)	reports|= 8;
-				if(checkBoxPHDID.Checked ==true)	reports|= 16;
+				if(checkBoxPRDID.Checked ==true)	reports|= 16;
                 if (checkBoxEM1000.Checked == true) reports |= 32;
 								
 				return reports;
@@ -44,7 +44,7 @@ namespace RadianTool
 				checkBoxHCHDG.Checked = (((value & 2) != 0) ? true:false);
                 checkBoxTSS2.Checked = (((value & 4) != 0) ? true : false);
 				checkBoxPHTRO.Checked = (((value & 8) != 0) ? true:false);
-				checkBoxPHDID.Checked = (((value & 16) != 0) ? true:false);
+				checkBoxPRDID.Checked = (((value & 16) != 0) ? true:false);
                 checkBoxEM1000.Checked = (((value & 32) != 0) ? true : false);
 			}
 		}
@@ -65,7 +65,7 @@ namespace RadianTool
 			checkBoxHCHDG.Enabled  = (((SelectedReports & 2) != 0) ? true:false);
 			checkBoxTSS2.Enabled = (((SelectedReports & 4) != 0) ? true:false);
 			checkBoxPHTRO.Enabled  = (((SelectedReports & 8) != 0) ? true:false);
-			checkBoxPHDID.Enabled  = (((SelectedReports & 16) != 0) ? true:false);
+			checkBoxPRDID.Enabled  = (((SelectedReports & 16) != 0) ? true:false);
             checkBoxEM1000.Enabled  = (((SelectedReports & 32) != 0) ? true:false);
 		}
 
@@ -94,7 +94,7 @@ namespace RadianTool
             this.groupBoxTelegrams = new System.Windows.Forms.GroupBox();
             this.btnApplyReports = new System.Windows.Forms.Button();
             this.checkBoxEM1000 = new System.Windows.Forms.CheckBox();
-            this.checkBoxPHDID = new System.Windows.Forms.CheckBox();
+            this.checkBoxPRDID = new System.Windows.Forms.CheckBox();
             this.checkBoxPHTRO = new System.Windows.Forms.CheckBox();
             this.checkBoxTSS2 = new System.Windows.Forms.CheckBox();
             this.checkBoxHCHDG = new System.Windows.Forms.CheckBox();
@@ -106,7 +106,7 @@ namespace RadianTool
             // 
             this.groupBoxTelegrams.Controls.Add(this.btnApplyReports);
             this.groupBoxTelegrams.Controls.Add(this.checkBoxEM1000);
-            this.groupBoxTelegrams.Controls.Add(this.checkBoxPHDID);
+            this.groupBoxTelegrams.Controls.Add(this.checkBoxPRDID);
             this.groupBoxTelegrams.Controls.Add(this.checkBoxPHTRO);
             this.groupBoxTelegrams.Controls.Add(this.checkBoxTSS2);
             this.groupBoxTelegrams.Controls.Add(this.checkBoxHCHDG);
@@ -144,17 +144,17 @@ namespace RadianTool
             this.checkBoxEM1000.UseVisualStyleBackColor = true;
             this.checkBoxEM1000.CheckedChanged += new System.EventHandler(this.CheckedChanged);
             // 
-            // checkBoxPHDID
+            // checkBoxPRDID
             // 
-            this.checkBoxPHDID.AutoSize = true;
-            this.checkBoxPHDID.Location = new System.Drawing.Point(19, 123);
-            this.checkBoxPHDID.Margin = new System.Windows.Forms.Padding(4);
-            this.checkBoxPHDID.Name = "checkBoxPHDID";
-            this.checkBoxPHDID.Size = new System.Drawing.Size(277, 21);
-            this.checkBoxPHDID.TabIndex = 4;
-            this.checkBoxPHDID.Text = "PRDID (NMEA): Heading Pitch and Roll";
-            this.checkBoxPHDID.UseVisualStyleBackColor = true;
-            this.checkBoxPHDID.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+            this.checkBoxPRDID.AutoSize = true;
+            this.checkBoxPRDID.Location = new System.Drawing.Point(19, 123);
+            this.checkBoxPRDID.Margin = new System.Windows.Forms.Padding(4);
+            this.checkBoxPRDID.Name = "checkBoxPRDID";
+            this.checkBoxPRDID.Size = new System.Drawing.Size(277, 21);
+            this.checkBoxPRDID.TabIndex = 4;
+            this.checkBoxPRDID.Text = "PRDID (NMEA): Heading Pitch and Roll";
+            this.checkBoxPRDID.UseVisualStyleBackColor = true;
+            this.checkBoxPRDID.CheckedChanged += new System.EventHandler(this.CheckedChanged);
             // 
             // checkBoxPHTRO
             // 
@@ -220,7 +220,7 @@ namespace RadianTool
         private System.Windows.Forms.GroupBox groupBoxTelegrams;
         private System.Windows.Forms.Button btnApplyReports;
         private System.Windows.Forms.CheckBox checkBoxEM1000;
-        private System.Windows.Forms.CheckBox checkBoxPHDID;
+        private System.Windows.Forms.CheckBox checkBoxPRDID;
         private System.Windows.Forms.CheckBox checkBoxPHTRO;
         private System.Windows.Forms.CheckBox checkBoxTSS2;
         private System.Windows.Forms.CheckBox checkBoxHCHDG;
