@@ -140,8 +140,8 @@ namespace ATTITUDELib
     [global::System.Runtime.InteropServices.ComImport]
     [global::System.Runtime.InteropServices.Guid("05780A66-9AF0-46B3-9840-03B9FE13CFAD")]
     [global::System.Runtime.InteropServices.ComSourceInterfaces("ATTITUDELib._DAttitudeEvents\0\0")]
-    [global::System.Runtime.InteropServices.ClassInterface((short)0)]
-    [global::System.Runtime.InteropServices.TypeLibType((short)38)]
+    [global::System.Runtime.InteropServices.ClassInterface(global::System.Runtime.InteropServices.ClassInterfaceType.None)]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate | global::System.Runtime.InteropServices.TypeLibTypeFlags.FLicensed | global::System.Runtime.InteropServices.TypeLibTypeFlags.FControl)]
     public class AttitudeClass : _DAttitude, Attitude, _DAttitudeEvents_Event
     {
         [global::System.Runtime.InteropServices.DispId(1)]
@@ -201,8 +201,8 @@ namespace ATTITUDELib
  
     [global::System.Runtime.InteropServices.ComImport]
     [global::System.Runtime.InteropServices.Guid("E3CAF3D9-86B7-4DBE-A01F-B36E24C92B0E")]
-    [global::System.Runtime.InteropServices.InterfaceType((short)2)]
-    [global::System.Runtime.InteropServices.TypeLibType((short)4112)]
+    [global::System.Runtime.InteropServices.InterfaceType(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FHidden | global::System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
     public interface _DAttitude
     {
         [global::System.Runtime.InteropServices.DispId(1)]
@@ -227,9 +227,9 @@ namespace ATTITUDELib
     }
  
     [global::System.Runtime.InteropServices.ComImport]
-    [global::System.Runtime.InteropServices.InterfaceType((short)2)]
+    [global::System.Runtime.InteropServices.InterfaceType(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     [global::System.Runtime.InteropServices.Guid("7B638851-0DE3-4CAC-B070-FF5EC4A96F40")]
-    [global::System.Runtime.InteropServices.TypeLibType((short)4096)]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
     public interface _DAttitudeEvents 
     {
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -241,7 +241,7 @@ namespace ATTITUDELib
     public delegate void _DAttitudeEvents_RightButtonDownEventHandler(int nX, int nY);
  
     [global::System.Runtime.InteropServices.ComEventInterface(typeof(_DAttitudeEvents), typeof(_DAttitudeEvents_EventProvider))]
-    [global::System.Runtime.InteropServices.TypeLibType((short)16)]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
     [global::System.Runtime.InteropServices.ComVisible(false)]
     public interface _DAttitudeEvents_Event
     {

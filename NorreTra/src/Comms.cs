@@ -111,7 +111,7 @@ public class Comms : IDisposable {
             int iBaudRate = 0;
 
             // Reports 9600 when no port is open or the read fails.
-            iBaudRate = 9600;
+            iBaudRate = DEFAULT_BAUDRATE;
             try {
                 if(m_SerialPort != null) {
                     iBaudRate = (int) m_SerialPort.GetBaudRate();
