@@ -31,7 +31,7 @@ namespace ATTITUDED3DLib
 
 			this.m_ConnectionPointContainer.FindConnectionPoint(ref
 				g, out pCP);
-			this.m_ConnectionPoint = (IConnectionPoint) pCP;
+			this.m_ConnectionPoint = pCP;
 			m_aEventSinkHelpers = new ArrayList();
 		}
 

@@ -48,7 +48,7 @@ namespace ATTITUDELib
             // if it names the interface that the sink helper implements.
             global::System.Guid tmpGuid = new global::System.Guid(new byte[] { 81, 136, 99, 123, 227, 13, 172, 76, 176, 112, 255, 94, 196, 169, 111, 64 });
             m_ConnectionPointContainer.FindConnectionPoint(ref tmpGuid, out tempConnectionPoint);
-            m_ConnectionPoint = (global::System.Runtime.InteropServices.ComTypes.IConnectionPoint)tempConnectionPoint;
+            m_ConnectionPoint = tempConnectionPoint;
             m_aEventSinkHelpers = new global::System.Collections.ArrayList();
         }
  
@@ -85,7 +85,7 @@ namespace ATTITUDELib
                         _DAttitudeEvents_SinkHelper _DAttitudeEvents_SinkHelper = (_DAttitudeEvents_SinkHelper)m_aEventSinkHelpers[index];
                         // Delegate Equals compares target and method, so a newly created delegate
                         // for the same method matches.
-                        if ((((_DAttitudeEvents_SinkHelper.m_RightButtonDownDelegate != null) && ((_DAttitudeEvents_SinkHelper.m_RightButtonDownDelegate.Equals(handler) == true))) ? 1 : 0) != 0)
+                        if (_DAttitudeEvents_SinkHelper.m_RightButtonDownDelegate != null && _DAttitudeEvents_SinkHelper.m_RightButtonDownDelegate.Equals(handler))
                         {
                             m_aEventSinkHelpers.RemoveAt(index);
                             m_ConnectionPoint.Unadvise(_DAttitudeEvents_SinkHelper.m_dwCookie);

@@ -28,7 +28,7 @@ namespace LEDLib
             System.Guid riid = new System.Guid(new byte[] { 0xb2, 0x7c, 0x0e, 0x2b, 0x03, 0x56, 0x96, 0x43, 0xaa, 0x03, 0x8e, 0x16, 0xcb, 0x51, 0xcd, 0xe0 });
             // riid is passed by ref because the COM signature requires it.
             m_ConnectionPointContainer.FindConnectionPoint(ref riid, out objConnectionPoint);
-            m_ConnectionPoint = (IConnectionPoint)objConnectionPoint;
+            m_ConnectionPoint = objConnectionPoint;
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 

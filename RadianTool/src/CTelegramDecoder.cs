@@ -206,7 +206,7 @@ internal class CTelegramDecoder : IDisposable
 
       try
       {
-        scale = (float)0.01;
+        scale = 0.01f;
 
         AsciiEncoding = Encoding.ASCII;
         tss2Str = AsciiEncoding.GetString(Msg);
@@ -220,18 +220,18 @@ internal class CTelegramDecoder : IDisposable
           HeadingGrp        = m.Groups[1];
           // TSS2 fields are hundredths with no decimal point: "12345" gives 123.45 degrees. Groups
           // are heading, heave, roll, pitch in that order, not the order of the locals above.
-          m_fHeading        = (float)(scale * (float)System.Convert.ToDecimal(HeadingGrp.Captures[0].ToString()));
+          m_fHeading        = scale * (float)System.Convert.ToDecimal(HeadingGrp.Captures[0].ToString());
 
           HeaveGrp          = m.Groups[2];
           // The first character of heave, roll and pitch is a space or '-', so " 0250" gives 2.50
           // and "-0250" gives -2.50.
-          m_fHeave          = (float)(scale * (float)System.Convert.ToDecimal(HeaveGrp.Captures[0].ToString()));
+          m_fHeave          = scale * (float)System.Convert.ToDecimal(HeaveGrp.Captures[0].ToString());
 
           RollGrp           = m.Groups[3];
-          m_fRoll           = (float)(scale * (float)System.Convert.ToDecimal(RollGrp.Captures[0].ToString()));
+          m_fRoll           = scale * (float)System.Convert.ToDecimal(RollGrp.Captures[0].ToString());
 
           PitchGrp          = m.Groups[4];
-          m_fPitch          = (float)(scale * (float)System.Convert.ToDecimal(PitchGrp.Captures[0].ToString()));
+          m_fPitch          = scale * (float)System.Convert.ToDecimal(PitchGrp.Captures[0].ToString());
           }
         raise_OnHeadingPitchRollUpdate(m_fHeading, m_fPitch, m_fRoll);
       }
@@ -285,7 +285,7 @@ internal class CTelegramDecoder : IDisposable
           bRollN = (RollGrpSign.Captures[0].ToString() == "B") ? true : false;
 
           vPitch     = (float)System.Convert.ToDecimal(PitchGrp.Captures[0].ToString(), CultureInfo.InvariantCulture);
-          vPitch     = (bPitchP) ? (float)(vPitch*-1.0) : (float)vPitch;
+          vPitch     = (bPitchP) ? (float)(vPitch*-1.0) : vPitch;
 
           vRoll     = (float)System.Convert.ToDecimal(RollGrp.Captures[0].ToString(), CultureInfo.InvariantCulture);
           vRoll     = (bRollN) ? (float)(vRoll*-1.0) : vRoll;
@@ -350,16 +350,16 @@ private void DecodeTelegramEM1000(ref byte[] Msg)
 {
    float scale;
 
-   scale = (float)0.01;
+   scale = 0.01f;
 
   try{
 
    	 // Any other length is ignored and no event is raised, unlike the text decoders.
    	 if (Msg.Length == 10){
        // Degrees  !!!!!without knowing sign of data
-	   m_fRoll     = (float)(scale* (float)GetShort(Msg[2],Msg[3]));
-       m_fPitch     = (float)(scale* (float)GetShort(Msg[4],Msg[5]));
-	   m_fHeading     = (float)(scale* (float)GetUShort(Msg[8],Msg[9]));
+	   m_fRoll     = scale * GetShort(Msg[2],Msg[3]);
+       m_fPitch     = scale * GetShort(Msg[4],Msg[5]);
+	   m_fHeading     = scale * GetUShort(Msg[8],Msg[9]);
 
 		raise_OnHeadingPitchRollUpdate(m_fHeading, m_fPitch, m_fRoll);
        }
@@ -381,7 +381,7 @@ private void DecodeTelegramEM1000(ref byte[] Msg)
    private short GetShort( byte  b1, byte  b2)
    {
       short ret;
-      ret = (short) b2;
+      ret = b2;
       // If the high byte is 0x80 or more the cast wraps to a negative value. That makes the result
       // two's complement: 0xFE,0xFF gives -256 + 254 = -2.
       ret = (short) (ret << 8);
@@ -398,7 +398,7 @@ private void DecodeTelegramEM1000(ref byte[] Msg)
 private ushort GetUShort(byte b1, byte b2)
    {
       ushort ret;
-      ret = (ushort)b2;
+      ret = b2;
       ret = (ushort) (ret << 8);
       ret = (ushort) (ret + b1);
       return(ret);

@@ -46,7 +46,7 @@ class CTelegramOutput:IDisposable
 
     public override bool Equals(object obj)
     {
-        return (object)this == obj;
+        return this == obj;
     }
     #endregion
 
@@ -89,7 +89,7 @@ class CTelegramOutput:IDisposable
     public void AddTelegramTypes(byte Types)
     {
         //select new types
-        byte AddedTypes = (byte)((Types) & (~(uint)m_TelegramTypes & Types));
+        byte AddedTypes = (byte)(Types & ~m_TelegramTypes);
         
         //connect every selected telegram type to our output 
         SubscribeTelegrams(AddedTypes);
@@ -103,13 +103,13 @@ class CTelegramOutput:IDisposable
     public void RemoveTelegramTypes(byte Types)
     {
         //select the old types
-        byte OldTypes = (byte)(((uint)Types) & m_TelegramTypes);
+        byte OldTypes = (byte)(Types & m_TelegramTypes);
 
         //disconnect every selected telegram type from our output 
         UnSubscribeTelegrams(OldTypes);
 
         //remove type from list
-        m_TelegramTypes = (byte)(m_TelegramTypes & ~(uint)Types);
+        m_TelegramTypes = (byte)(m_TelegramTypes & ~Types);
 
     }
 
